@@ -87,10 +87,10 @@ public class GameObject : Object
 	// Calls the method on each component that has it, and prints an error when none has.
 	public void SendMessage(string methodName, object value)
 	{
-		var receivers = components.Where(c => c.GetType().GetMethod(methodName, Frame.flags) != null).ToList();
+		var receivers = components.Select(c => (c, method: c.GetType().GetMethod(methodName, Frame.flags))).Where(r => r.method != null).ToList();
 		if (receivers.Count == 0)
 			Console.Error.WriteLine($"SendMessage {methodName} has no receiver!");
-		receivers.ForEach(c => c.GetType().GetMethod(methodName, Frame.flags).Invoke(c, new[] { value }));
+		receivers.ForEach(r => r.method.Invoke(r.c, new[] { value }));
 	}
 
 	public static GameObject Find(string name) => all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
