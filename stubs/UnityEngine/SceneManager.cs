@@ -9,7 +9,7 @@ public enum LoadSceneMode { Single, Additive }
 public static class SceneManager
 {
 	public static readonly List<string> loaded = new();
-	static string active;
+	internal static string active;
 
 	// A Single load ends every object that DontDestroyOnLoad did not keep.
 	public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)

@@ -197,6 +197,7 @@ public static class Frame
 		Input.axes.Clear();
 		Input.keys.Clear();
 		SceneManager.loaded.Clear();
+		SceneManager.active = null;
 	}
 
 	static IEnumerable<GameObject> Live() => GameObject.all.ToList().Where(g => g.activeInHierarchy);
