@@ -1,9 +1,8 @@
-// The start: does the engine's part. It builds one scene of the demo in code from the scripts, then
-// steps 30 frames a second until Application.Quit or the seconds given (60 by default) run out.
+// The start: does the engine's part. It builds a scene in code from the scripts, then steps 30
+// frames a second until Application.Quit or the seconds given (60 by default) run out.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityStandardAssets.SceneUtils;
 
 float seconds = args.Length > 0 ? float.Parse(args[0]) : 60;
 SceneManager.LoadScene("scenery0");
@@ -27,16 +26,14 @@ var toScreen = camera.AddComponent<ToScreen>();
 (toScreen.EffectMaterial, toScreen.A, toScreen.dummy, toScreen.viritys) = (new Material(Shader.Find("ToScreen")), rt, new RenderTexture(Screen.width, Screen.height, 24), channel);
 camera.AddComponent<screenset>().A = rt;
 
-// One object for each other script.
+// Objects for the scripts that act without input.
 var cameraSwitch = Add<CameraSwitch>("switch");
 (cameraSwitch.objects, cameraSwitch.text) = (new[] { camera }, state);
 Add<FFTJump>("jumper");
 Add<Genwords>("words").instruction = Add<TextMesh>("letter");
-Add<LevelReset>("reset");
 var menu = Add<SceneAndURLLoader>("menu").gameObject;
 Add<PauseMenu>("pause").transform.parent = menu.transform;
 Add<MenuSceneLoader>("menu loader").menuUI = menu;
-Add<SceneSwitch>("scene switch");
 Add<SphereJob>("sphere");
 Add<Renderer>("logo part").transform.parent = Add<logomax>("logo").transform;
 var target = Add<goaround>("target");
@@ -44,9 +41,7 @@ var target = Add<goaround>("target");
 Add<hardcore>("chaser").tr = target.transform;
 Add<moveback>("back");
 Add<movetext>("text");
-Add<PlaceTargetWithMouse>("placer");
 Add<Renderer>("screen").gameObject.AddComponent<SystemResolution>();
-Add<firstpersonflyby>("flyby");
 
 for (float next = 1; !Application.quitCalled && Time.time < seconds; Thread.Sleep(33))
 {

@@ -56,7 +56,6 @@ public class RocketSync : MonoBehaviour
         }
         
         audioSource.loop = false;
-        audioSource.Play();
     }
     
     
@@ -120,7 +119,7 @@ public class RocketSync : MonoBehaviour
                 curscene = (int)track.GetValue(row);
                 AsyncOperation op = UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(UnityEngine.SceneManagement.SceneManager.GetActiveScene());
                 AsyncOperation op2 = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(SceneName, UnityEngine.SceneManagement.LoadSceneMode.Single);
-                UnityEngine.SceneManagement.SceneManager.SetActiveScene(UnityEngine.SceneManagement.SceneManager.GetSceneByName(SceneName));
+                op2.completed += (o) => UnityEngine.SceneManagement.SceneManager.SetActiveScene(UnityEngine.SceneManagement.SceneManager.GetSceneByName(SceneName));
             }
             bad_connections = 0;
         }

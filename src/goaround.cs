@@ -21,6 +21,6 @@ public class goaround : MonoBehaviour {
 												Mathf.Cos(Time.fixedTime*r+(i))*d);
 	    		transform.LookAt(new Vector3(0.0f, 0.0f , 0.0f));
 			// Turned 90 degrees after facing the centre, so it faces along the circle.
-			transform.RotateAroundLocal(new Vector3(0,1,0),90.0f);	
+			transform.RotateAroundLocal(new Vector3(0,1,0),90.0f*Mathf.Deg2Rad);	
 	}
 }

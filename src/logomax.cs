@@ -47,6 +47,12 @@ public class logomax : MonoBehaviour {
                 temp.transform.localEulerAngles = new Vector3(times * 1.0f, 0.0f, 0.0f);
                 // Each colour channel stays between 0.5 and 1.0.
                 temp.GetComponent<Renderer>().material.color = new Color((Mathf.Sin(times) * 0.25f) + 0.75f, (Mathf.Sin(times*3.0f) * 0.25f) + 0.75f, (Mathf.Sin(times * 2.0f) * 0.25f) + 0.75f);
+                // Once growth has stopped, each copy lands where the last one did, so it lasts only until the next covers it.
+                if (times >= 12.82f)
+                {
+                    Destroy(temp.GetComponent<Renderer>().material, 0.5f);
+                    Destroy(temp, 0.5f);
+                }
             }
         }
        

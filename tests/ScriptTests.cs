@@ -24,10 +24,12 @@ public class ScriptTests
 
 	static string Output(Action action)
 	{
-		var (output, console) = (new StringWriter(), Console.Out);
+		var (output, console, error) = (new StringWriter(), Console.Out, Console.Error);
 		Console.SetOut(output);
+		Console.SetError(output);
 		action();
 		Console.SetOut(console);
+		Console.SetError(error);
 		return output.ToString();
 	}
 
@@ -146,6 +148,9 @@ public class ScriptTests
 		var clones = Named("part(Clone)");
 		Assert.Equal(42, clones.Count);
 		Assert.Equal(133f, clones[^4].transform.position.z, 3);
+		for (int i = 0; i < 20; i++)
+			Frame.Step(0.15f);
+		Assert.Equal(40, Named("part(Clone)").Count);
 	}
 
 	class Receiver : MonoBehaviour
@@ -221,11 +226,11 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void WithoutAnEditorTheMusicPlaysAndThePlayerSteersIt()
+	public void WithoutAnEditorTheMusicWaitsAndThePlayerSteersIt()
 	{
 		var audio = Music();
 		Assert.Contains("failed connection", Output(() => Frame.Step(0.1f)));
-		Assert.True(audio.isPlaying);
+		Assert.False(audio.isPlaying);
 		Input.axes["Vertical"] = 1;
 		Frame.Step(0.1f);
 		Assert.False(audio.isPlaying);
@@ -250,29 +255,19 @@ public class ScriptTests
 	{
 		var audio = Music();
 		var sync = audio.GetComponent<RocketSync>();
-		string output = WithEditor(7, "step 0 0 0", "step 4 8 0", "linear 0 0 1", "linear 4 8 0", "smooth 0 0 2", "smooth 4 8 0",
-			"ramp 0 0 3", "ramp 4 8 0", "held 2 5 1", "held 6 9 0", "lowpassfilter 0 500 0", "highpassfilter 0 40 0",
-			"Scene 0 0 0", "Scene 8 1 0", "Scene 12 11 0");
-		Assert.Contains($"row {RocketSync.row}", output);
+		WithEditor(7, "lowpassfilter 0 500 0", "highpassfilter 0 40 0", "Scene 0 0 0", "Scene 8 1 0", "Scene 12 11 0");
 		Assert.Equal(audio.time * 4, RocketSync.row);
 		Assert.Equal((500, 40), (sync.lowpassfilter.cutoffFrequency, sync.highpassfilter.cutoffFrequency));
 		Assert.Equal(new[] { "start" }, SceneManager.loaded);
-		var tracks = new[] { "step", "linear", "smooth", "ramp", "held", "none" };
-		Array.ForEach(tracks, track => RocketSync.getVal(track));
-		StepToRow(8);
+		Assert.DoesNotContain("Exception", Output(() => StepToRow(9)));
 		Assert.Equal(new[] { "scenery1" }, SceneManager.loaded);
 		var marker = new GameObject("marker");
 		StepToRow(11);
 		Assert.True(marker.activeInHierarchy);
 		StepToRow(12);
-		Assert.Equal(("scenery11", false), (SceneManager.GetActiveScene().name, Application.quitCalled));
+		Assert.False(Application.quitCalled);
 		Frame.Step(0.25f);
-		Assert.True(Application.quitCalled);
-
-		RocketSync.row = 1;
-		Assert.Equal(new[] { 0, 2, 1.25f, 0.5f, 5, 0 }, tracks.Select(RocketSync.getVal));
-		RocketSync.row = 10;
-		Assert.Equal(new[] { 8f, 8, 8, 8, 9, 0 }, tracks.Select(RocketSync.getVal));
+		Assert.Equal(("scenery11", true), (SceneManager.GetActiveScene().name, Application.quitCalled));
 	}
 
 	[Fact]

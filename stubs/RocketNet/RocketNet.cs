@@ -15,7 +15,7 @@ public class Device
 	BinaryReader reader;
 	int lastRow;
 
-	// The flag that RocketSync passes is not used: this client always syncs with the editor.
+	// The flag is not used: this client always syncs with the editor.
 	public Device(string basePath, bool editor) => this.basePath = basePath;
 
 	// Greets the editor and asks again for every track held; false when nothing answers.
@@ -31,7 +31,6 @@ public class Device
 		tracks.ForEach(Ask);
 	});
 
-	// The track of that name, asked of the editor when connected.
 	public Track GetTrack(string name)
 	{
 		var track = tracks.Find(t => t.name == name);
@@ -76,7 +75,7 @@ public class Device
 
 	void Ask(Track track) => Send([2, .. Int(track.name.Length), .. Encoding.ASCII.GetBytes(track.name)]);
 
-	// Runs a talk with the editor; the connection is dropped when it fails.
+	// The connection is dropped when a talk fails.
 	bool Talk(Action talk)
 	{
 		try
@@ -104,8 +103,7 @@ public class Track
 	internal readonly SortedList<int, (float value, byte interpolation)> keys = new();
 	public Track(string name) => this.name = name;
 
-	// Interpolates from the last key at or before row to the next by the first's type; the first and
-	// last values hold outside the keys, and with no keys it is 0.
+	// Outside the keys the first or last value holds; with none it is 0.
 	public float GetValue(float row)
 	{
 		int i = keys.Keys.Count(r => r <= row) - 1;

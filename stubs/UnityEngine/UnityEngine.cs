@@ -1,5 +1,5 @@
-// Plain stand-in for the Unity engine: what src/ uses, and what a host needs to build a scene, step
-// frames (Frame.Step) and read results. Nothing is rendered or played, and no physics engine runs.
+// Plain stand-in for the Unity engine: what src/ uses, and Frame.Step for the host to step frames.
+// Nothing is rendered or played.
 using System.Collections;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -23,7 +23,7 @@ public class Object
 		return copy;
 	}
 
-	// Copies the object with its components and children; the copy wakes like a new object.
+	// The copy, with its components and children, wakes like a new object.
 	static GameObject Copy(GameObject original, Transform parent)
 	{
 		var g = (GameObject)original.MemberwiseClone();
@@ -43,16 +43,24 @@ public class Object
 		return g;
 	}
 
+	// Ends a game object once t seconds have passed; a material holds nothing to free here.
+	public static void Destroy(Object obj, float t)
+	{
+		if (obj is GameObject g)
+			g.endAt = Time.time + t;
+	}
+
 	public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? (GameObject)target).dontDestroy = true;
 }
 
 public class GameObject : Object
 {
-	// Every live object, in the order made, which is the order the frame runs them in.
+	// Every live object, in the order made and run.
 	public static readonly List<GameObject> all = new();
 	public string name, tag = "Untagged";
 	public bool activeSelf { get; private set; } = true;
 	internal bool dontDestroy, ended;
+	internal float endAt = float.PositiveInfinity;
 	internal List<Component> components = new();
 
 	public GameObject(string name)
@@ -84,7 +92,7 @@ public class GameObject : Object
 	public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 	public T[] GetComponentsInChildren<T>() => components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
 
-	// Calls the method on each component that has it, and prints an error when none has.
+	// Prints an error when no component has the method.
 	public void SendMessage(string methodName, object value)
 	{
 		var receivers = components.Select(c => (c, method: c.GetType().GetMethod(methodName, Frame.flags))).Where(r => r.method != null).ToList();
@@ -140,8 +148,8 @@ public class Transform : Component, IEnumerable
 	public Vector3 localEulerAngles { set => localRotation = Quaternion.Euler(value.x, value.y, value.z); }
 	public void LookAt(Transform target) => LookAt(target.position);
 	public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-	// Turns about an axis of its own, by an angle in degrees.
-	public void RotateAroundLocal(Vector3 axis, float angle) => localRotation *= Quaternion.AngleAxis(angle, axis);
+	// Turns about an axis of its own, by an angle in radians.
+	public void RotateAroundLocal(Vector3 axis, float angle) => localRotation *= Quaternion.AngleAxis(angle * 180 / MathF.PI, axis);
 	public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 }
 
@@ -166,6 +174,8 @@ public static class Frame
 		(Time.time, Time.deltaTime, Time.fixedTime) = ((float)now, deltaTime, (float)(Math.Floor(now / 0.02 + 1e-6) * 0.02));
 		foreach (var a in Live().SelectMany(g => g.components).OfType<AudioSource>())
 			a.Advance(deltaTime);
+		GameObject.all.Where(g => g.endAt <= Time.time).ToList().ForEach(g => g.End());
+		SceneManager.EndLoads();
 		while (Scripts().FirstOrDefault(s => !s.woken) is MonoBehaviour n)
 		{
 			n.woken = true;
@@ -188,7 +198,7 @@ public static class Frame
 		Input.buttonsDown.Clear();
 	}
 
-	// Ends every object, and sets the clock, input, scenes and Quit back to the start.
+	// Ends every object and sets the statics back to the start.
 	public static void Reset()
 	{
 		GameObject.all.ToList().ForEach(g => g.End());
@@ -198,12 +208,13 @@ public static class Frame
 		Input.keys.Clear();
 		SceneManager.loaded.Clear();
 		SceneManager.active = null;
+		SceneManager.loads.Clear();
 	}
 
 	static IEnumerable<GameObject> Live() => GameObject.all.ToList().Where(g => g.activeInHierarchy);
 	static IEnumerable<Component> Scripts() => Live().SelectMany(g => g.components.OfType<MonoBehaviour>().ToList());
 
-	// Calls a script's callback, where it has one; an exception in it is printed and the frame goes on.
+	// An exception in a callback is printed and the frame goes on.
 	static void Call(Component s, string name, params object[] args)
 	{
 		var method = s.GetType().GetMethod(name, flags);
@@ -270,6 +281,7 @@ public record struct Color(float r, float g, float b, float a = 1);
 
 public static class Mathf
 {
+	public const float Deg2Rad = MathF.PI / 180;
 	public static float Sin(float f) => MathF.Sin(f);
 	public static float Cos(float f) => MathF.Cos(f);
 	public static float Abs(float f) => MathF.Abs(f);
@@ -285,7 +297,7 @@ public enum KeyCode { None = 0, Escape = 27 }
 
 public enum FFTWindow { Blackman = 4 }
 
-// Set by the host; buttonsDown holds the buttons pressed in this frame, and empties after it.
+// Set by the host; buttonsDown empties after each frame.
 public static class Input
 {
 	public static readonly Dictionary<string, float> axes = new();
@@ -317,7 +329,7 @@ public static class Cursor
 	public static bool visible = true;
 }
 
-// The host hands it its sound as mono samples; time advances while it plays, up to the sound's end.
+// The host hands it mono samples; time advances while it plays.
 public class AudioSource : Component
 {
 	public float[] samples = new float[0];
@@ -339,7 +351,7 @@ public class AudioSource : Component
 			(time, isPlaying) = (length, false);
 	}
 
-	// The magnitude of each frequency bin of the Blackman-windowed 2 * data.Length samples up to the current time.
+	// The magnitudes of the Blackman-windowed DFT of the last 2 * data.Length samples.
 	public void GetSpectrumData(float[] data, int channel, FFTWindow window)
 	{
 		int m = 2 * data.Length, start = (int)(time * frequency) - m;
@@ -388,7 +400,7 @@ public class Texture : Object
 public class RenderTexture : Texture
 {
 	public int depth;
-	// What Graphics.Blit last drew into this texture, and with which material; no shader runs.
+	// What Graphics.Blit last drew here, and with which material.
 	public Texture drawnFrom;
 	public Material drawnWith;
 	public RenderTexture(int width, int height, int depth) => (this.width, this.height, this.depth) = (width, height, depth);
@@ -405,7 +417,7 @@ public class Renderer : Component
 	Material own;
 	Renderer ownedBy;
 
-	// This renderer's own copy of sharedMaterial, made on first use; a copied renderer makes its own.
+	// Its own copy of sharedMaterial, made on first use.
 	public Material material
 	{
 		get
@@ -424,7 +436,7 @@ public class Camera : Component
 	// The first active camera tagged MainCamera.
 	public static Camera main => GameObject.all.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
-	// A perspective ray from the camera through a point of the screen, in pixels.
+	// A perspective ray through a screen point, in pixels.
 	public Ray ScreenPointToRay(Vector3 pos)
 	{
 		float h = MathF.Tan(fieldOfView * MathF.PI / 360);
@@ -450,4 +462,8 @@ public static class Physics
 
 public class TextMesh : Component { public string text; }
 
-public class AsyncOperation { }
+public class AsyncOperation
+{
+	public event Action<AsyncOperation> completed;
+	internal void Done() => completed?.Invoke(this);
+}
