@@ -18,7 +18,7 @@ public class Genwords : MonoBehaviour {
         // Catch-up loop makes one letter per 0.1 s, e.g. a 0.25 s frame spawns two.
         while (wait > 0.1f)
         {
-            TextMesh inst = Instantiate(instruction, instruction.transform.position + new Vector3(posx, 0, 0), instruction.transform.rotation) as TextMesh;
+            TextMesh inst = Instantiate(instruction, instruction.transform.position + new Vector3(posx, 0, 0), instruction.transform.rotation);
             // Index wraps so the message repeats.
             inst.text = thisis.Substring(i % thisis.Length, 1);
             wait -= 0.1f;

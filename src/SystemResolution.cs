@@ -12,7 +12,7 @@ public class SystemResolution : MonoBehaviour {
 	void Update () {
 		// The z component is Screen.dpi, which is 0 when the platform cannot report it. Reading
 		// material gives this renderer its own copy.
-		rend.material.SetVector("iResolution", new Vector4((float)Screen.width, (float)Screen.height, Screen.dpi, 0.0f));
-		rend.material.SetFloat("iGlobalTime", (float)Time.time);
+		rend.material.SetVector("iResolution", new Vector4(Screen.width, Screen.height, Screen.dpi, 0.0f));
+		rend.material.SetFloat("iGlobalTime", Time.time);
 	}
 }

@@ -47,7 +47,7 @@ public class ToScreen : MonoBehaviour {
         EffectMaterial.SetVector("iResolution", new Vector4(src.width, src.height, src.depth, 0.0f));
         EffectMaterial.SetVector("aResolution", new Vector4(src.width, src.height, src.depth, 0.0f));
 
-        EffectMaterial.SetFloat("iGlobalTime", (float)Time.time);
+        EffectMaterial.SetFloat("iGlobalTime", Time.time);
         float fft_freq = RocketSync.getVal("fft_freq");
         float fft_pwr = RocketSync.getVal("fft_pwr");
         // fft_freq is truncated to an index, so it must be 0 to 511 or this throws.

@@ -43,7 +43,7 @@ public class logomax : MonoBehaviour {
             {
                 // Clones are created at the root, not under this object, so they are never copied
                 // again.
-                GameObject temp = (GameObject)Instantiate(child, child.transform.position + new Vector3(0.0f, 0.0f, times*10.0f), Quaternion.identity);
+                GameObject temp = Instantiate(child, child.transform.position + new Vector3(0.0f, 0.0f, times*10.0f), Quaternion.identity);
                 temp.transform.localEulerAngles = new Vector3(times * 1.0f, 0.0f, 0.0f);
                 // Each colour channel stays between 0.5 and 1.0.
                 temp.GetComponent<Renderer>().material.color = new Color((Mathf.Sin(times) * 0.25f) + 0.75f, (Mathf.Sin(times*3.0f) * 0.25f) + 0.75f, (Mathf.Sin(times * 2.0f) * 0.25f) + 0.75f);
