@@ -14,8 +14,6 @@ public class logomax : MonoBehaviour {
     public void GetChildren(GameObject go)
     {
         Children = new List<GameObject>();
-        Transform[] transform = gameObject.GetComponentsInChildren<Transform>();
-
         // Only direct children are collected, and only once in Start.
         foreach (Transform child in go.transform)
         {
