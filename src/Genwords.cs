@@ -4,7 +4,7 @@ public class Genwords : MonoBehaviour {
     public TextMesh instruction;
     float wait = 0f;
     float posx = 0;
-    string thisis = "This is a test of the Emergency Broadcast System";
+    string message = "This is a test of the Emergency Broadcast System";
     int i = 0;
 
 	// Use this for initialization
@@ -20,7 +20,7 @@ public class Genwords : MonoBehaviour {
         {
             TextMesh inst = Instantiate(instruction, instruction.transform.position + new Vector3(posx, 0, 0), instruction.transform.rotation);
             // Index wraps so the message repeats.
-            inst.text = thisis.Substring(i % thisis.Length, 1);
+            inst.text = message.Substring(i % message.Length, 1);
             wait -= 0.1f;
             posx += 28.0f;
             ++i;

@@ -41,15 +41,15 @@ public class logomax : MonoBehaviour {
             {
                 // Clones are created at the root, not under this object, so they are never copied
                 // again.
-                GameObject temp = Instantiate(child, child.transform.position + new Vector3(0.0f, 0.0f, times*10.0f), Quaternion.identity);
-                temp.transform.localEulerAngles = new Vector3(times * 1.0f, 0.0f, 0.0f);
+                GameObject clone = Instantiate(child, child.transform.position + new Vector3(0.0f, 0.0f, times*10.0f), Quaternion.identity);
+                clone.transform.localEulerAngles = new Vector3(times * 1.0f, 0.0f, 0.0f);
                 // Each colour channel stays between 0.5 and 1.0.
-                temp.GetComponent<Renderer>().material.color = new Color((Mathf.Sin(times) * 0.25f) + 0.75f, (Mathf.Sin(times*3.0f) * 0.25f) + 0.75f, (Mathf.Sin(times * 2.0f) * 0.25f) + 0.75f);
+                clone.GetComponent<Renderer>().material.color = new Color((Mathf.Sin(times) * 0.25f) + 0.75f, (Mathf.Sin(times*3.0f) * 0.25f) + 0.75f, (Mathf.Sin(times * 2.0f) * 0.25f) + 0.75f);
                 // Once growth has stopped, each copy lands where the last one did, so it lasts only until the next covers it.
                 if (times >= 12.82f)
                 {
-                    Destroy(temp.GetComponent<Renderer>().material, 0.5f);
-                    Destroy(temp, 0.5f);
+                    Destroy(clone.GetComponent<Renderer>().material, 0.5f);
+                    Destroy(clone, 0.5f);
                 }
             }
         }
